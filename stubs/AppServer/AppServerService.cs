@@ -35,20 +35,19 @@ namespace AppServer
             return items == null ? Convert.ToString(value) : string.Join(", ", items.Select(Text));
         }
 
+        /// <summary>
+        /// The provider's stored packets, or none; reading stores no name.
+        /// </summary>
         private List<string> Packets(string ProviderName)
         {
             List<string> packets;
-            if (!providers.TryGetValue(ProviderName, out packets))
-            {
-                packets = providers[ProviderName] = new List<string>();
-            }
-            return packets;
+            return providers.TryGetValue(ProviderName, out packets) ? packets : new List<string>();
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             Said("AS_ApplyUpdates", ProviderName, Delta, MaxErrors);
-            Packets(ProviderName).Add(Text(Delta));
+            providers[ProviderName] = Packets(ProviderName).Concat(new[] { Text(Delta) }).ToList();
             ErrorCount = 0;
             return null;
         }
