@@ -45,8 +45,9 @@ namespace KactusAppServer
         #region IAppServer Members
 
        /// <summary>
-       /// Retries once after a reconnect on a lost connection or a timeout. A failure during the
-       /// retry is not caught here and reaches the caller unconverted.
+       /// Retries once after a reconnect on a lost connection. A timeout is reported, not retried,
+       /// since the server may have applied the delta. A failure during the retry is not caught
+       /// here and reaches the caller unconverted.
        /// </summary>
        public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -73,12 +74,9 @@ namespace KactusAppServer
                 if (RESULT == null) return System.DBNull.Value; else return RESULT;
 
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                InicializaServer();
-                RESULT = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (RESULT == null) return System.DBNull.Value; else return RESULT;
-
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -319,6 +317,8 @@ namespace KactusAppServer
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            // The channel being replaced, usually faulted, is aborted so its resources are released.
+            if (com != null) ((IClientChannel)this.com).Abort();
             com = new ServiceWrapper<IAppServerWcf>(valueA, valueB).Channel;
         }
         #region METODOS QUE INICIALIZAN EL SERVIDOR

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using AppServer;
 using KactusAppServer;
 using Xunit;
@@ -47,6 +50,19 @@ namespace KactusAppServer.Tests
             object dataOut;
             string error;
             Assert.Equal(0, Login("secreto", out dataOut, out error));
+        }
+
+        /// <summary>
+        /// The stand-in's console: it holds the server for two seconds after each AS_ApplyUpdates
+        /// it prints, so the client's reply times out while the delta is still applied.
+        /// </summary>
+        private class SlowApplyUpdates : StringWriter
+        {
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                if (value.StartsWith("AS_ApplyUpdates")) Thread.Sleep(2000);
+            }
         }
 
         private void RestartServer()
@@ -103,6 +119,18 @@ namespace KactusAppServer.Tests
             Assert.Equal("p1", client.AS_GetRecords("dspA", -1, out records, 0, "", ref parameters, ref owner));
             object executeParams = "";
             client.AS_Execute("dspA", "UPDATE A", ref executeParams, ref owner);
+            TextWriter console = Console.Out;
+            Console.SetOut(new SlowApplyUpdates());
+            ((IContextChannel)typeof(KactusAppServerClient).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client)).OperationTimeout = TimeSpan.FromSeconds(1);
+            try
+            {
+                // A reply that times out is reported, not sent again, so the delta is applied once.
+                Assert.Throws<COMException>(() => client.AS_ApplyUpdates("dspA", "p2", -1, out errors, ref owner));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
         }
 
         [Fact]
