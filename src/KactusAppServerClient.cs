@@ -370,7 +370,7 @@ namespace KactusAppServer
                 // On a lost connection or a timeout, the return value is 0, p_data_out is the
                 // integer 0 rather than an array, and the error text is in p_txtError.
                 p_data_out = 0;
-                p_txtError = (String)e.Message;
+                p_txtError = e.Message;
                 return 0;
             }
             catch (System.TimeoutException e)
@@ -522,9 +522,7 @@ namespace KactusAppServer
 
             try
             {
-                Object[] Data1 = (Object[])pDataIN;
-                int RESULT = com.GenerarRMT(Data1);
-                return RESULT;
+                return com.GenerarRMT((Object[])pDataIN);
             }
 
             catch (System.ServiceModel.FaultException e)
@@ -552,8 +550,7 @@ namespace KactusAppServer
         {
             try
             {
-                Object[] Data1 = (Object[])pDataIN;
-                com.AsignaEmpresa(Data1);
+                com.AsignaEmpresa((Object[])pDataIN);
                 return;
             }
 
