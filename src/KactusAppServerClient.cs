@@ -38,8 +38,8 @@ namespace KactusAppServer
         /// Endpoint values kept so InicializaServer can rebuild the channel with the same
         /// arguments.
         /// </summary>
-        private String g_valueA;
-        private String g_valueB;
+        private String g_host;
+        private String g_port;
 
 
         #region IAppServer Members
@@ -315,8 +315,8 @@ namespace KactusAppServer
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             // The channel being replaced, usually faulted, is aborted so its resources are released.
             if (com != null) ((IClientChannel)this.com).Abort();
             com = new ServiceWrapper<IAppServerWcf>(valueA, valueB).Channel;
@@ -329,7 +329,7 @@ namespace KactusAppServer
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // A result of 1 counts as a failed login and aborts the retry. A 0 from ProgramLogin's
             // connection or timeout handlers does not throw, so the retry then runs against the

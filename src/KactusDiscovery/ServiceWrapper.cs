@@ -4,7 +4,7 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a WCF session channel of contract T to the app server at net.tcp://valueA:valueB/.
+    /// Opens a WCF session channel of contract T to the app server at net.tcp://host:port/.
     /// </summary>
     public class ServiceWrapper<T>
     {
@@ -13,12 +13,9 @@ namespace KactusDiscovery
         /// </summary>
         public T Channel { get; private set; }
 
-        /// <summary>
-        /// valueA is the app server's host, valueB its port.
-        /// </summary>
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String host, String port)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + host + ":" + port + "/"));
             Channel = factory.CreateChannel();
         }
     }
